@@ -1,0 +1,3 @@
+public class LocalObject: UnityEngine.MonoBehaviour
+{
+}

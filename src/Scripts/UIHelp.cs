@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class UIHelp : MonoBehaviour
+{
+    void Start()
+    {
+
+    }
+
+    void Update()
+    {
+
+    }
+}
