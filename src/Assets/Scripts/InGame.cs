@@ -439,7 +439,7 @@ public class InGame : MonoBehaviour {
     /// </summary>
     /// <param name="elapsedTime"></param>
     /// <param name="doubleAttack"></param>
-    public void CalcScore(float elapsedTime, bool doubleAttack)
+    public void CalcScore(float elapsedTime, bool doubleAttack = false)
     {
         bool bBonusTime = bruceLee.IsBonusTime(); //preventing the increase of the gage during bonustime
 

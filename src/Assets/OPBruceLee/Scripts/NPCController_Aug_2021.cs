@@ -88,7 +88,7 @@ public class NPCController : MonoBehaviour {
 		trainerGo.GetComponent<NPC>().GoToMain();
 	}
 
-    public void PlayEffect(string aniName, bool loop) {
+    public void PlayEffect(string aniName, bool loop = false) {
         if (aniName.Length < 1) {
             return;
         }
@@ -96,7 +96,7 @@ public class NPCController : MonoBehaviour {
         TrackEntry te = fxCrashSka.state.SetAnimation(0, aniName, loop);
     }
 
-    public void PlayCoinSack(string aniName, bool loop) {
+    public void PlayCoinSack(string aniName, bool loop = false) {
         if (aniName.Length < 1) {
             return;
         }
@@ -104,7 +104,7 @@ public class NPCController : MonoBehaviour {
         TrackEntry te = coinSackSka.state.SetAnimation(0, aniName, loop);
     }
 
-    public void PlaySuperPunch(string aniName, bool loop) {
+    public void PlaySuperPunch(string aniName, bool loop = false) {
         if (aniName.Length < 1) {
             return;
         }

@@ -245,7 +245,7 @@ public class GameController : MonoBehaviour
         }
     }
 
-    public void TitleBgm(bool on, bool reset)
+    public void TitleBgm(bool on, bool reset = false)
     {
         if (on)
         {
@@ -526,7 +526,7 @@ public class GameController : MonoBehaviour
     //////////////////
 
     // gauge가 0이 되어 시작
-    public void StartFever(bool roundFinished)
+    public void StartFever(bool roundFinished = false)
     {
         Invoke("ChangeFeverBgmSpeed", 1.0f);
 
