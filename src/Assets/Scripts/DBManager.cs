@@ -60,7 +60,7 @@ public class DBManager
 
     private void LoadNpcData()
     {
-        foreach (string[] col in ReadTable("NPCData", 11))
+        foreach (string[] col in ReadTable("NPCData"))
         {
             // trainerName, round, clearCount, waitTime, readyTime, crashBoardRate, crash2BoardRate, mixRate, score, needFeverPoint, rewardCoin
             NPCData data = new NPCData(
@@ -94,7 +94,7 @@ public class DBManager
 
     private void LoadJudgeData()
     {
-        foreach (string[] col in ReadTable("JudgeData", 5))
+        foreach (string[] col in ReadTable("JudgeData"))
         {
             // judgeTitle, bonusRate, judgeTimeMin, judgeTimeMax, feverPoint
             JudgeData data = new JudgeData(
@@ -110,37 +110,17 @@ public class DBManager
     /// <summary>
     /// 헤더를 건너뛰고 빈 줄을 뺀 각 줄의 칸
     /// </summary>
-    private static List<string[]> ReadTable(string path, int columns)
+    private static List<string[]> ReadTable(string path)
     {
         List<string[]> rows = new List<string[]>();
-
-        TextAsset asset = Resources.Load<TextAsset>(path);
-        if (asset == null)
-        {
-            Debug.LogError("DBManager " + path + " not found");
-            return rows;
-        }
-
-        string[] lines = asset.text.Split('\n');
+        string[] lines = Resources.Load<TextAsset>(path).text.Split('\n');
         for (int i = 1; i < lines.Length; i++)
         {
             string line = lines[i].Trim();
-            if (line.Length < 1)
+            if (line.Length > 0)
             {
-                continue;
+                rows.Add(line.Split(','));
             }
-
-            string[] col = line.Split(',');
-            if (col.Length < columns)
-            {
-                Debug.LogError("DBManager " + path + " line " + (i + 1) + " has " + col.Length + " columns");
-                continue;
-            }
-            for (int c = 0; c < col.Length; c++)
-            {
-                col[c] = col[c].Trim();
-            }
-            rows.Add(col);
         }
         return rows;
     }

@@ -28,7 +28,7 @@ public static class FileManager
     }
 
     /// <summary>
-    /// 없거나 숫자가 아니면 0
+    /// 없으면 0
     /// </summary>
     public static int LoadInt(string key)
     {
@@ -46,7 +46,7 @@ public static class FileManager
     }
 
     /// <summary>
-    /// 없거나 읽을 수 없으면 null
+    /// 없으면 null
     /// </summary>
     public static T LoadClass<T>(string key) where T : class
     {
@@ -55,15 +55,6 @@ public static class FileManager
         {
             return null;
         }
-
-        try
-        {
-            return JsonSerializer.Deserialize<T>(json);
-        }
-        catch (JsonException e)
-        {
-            Debug.Log("FileManager LoadClass " + key + " : " + e.Message);
-            return null;
-        }
+        return JsonSerializer.Deserialize<T>(json);
     }
 }
