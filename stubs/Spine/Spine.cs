@@ -127,10 +127,13 @@ namespace Spine.Unity
 
         public void Initialize(bool overwrite) { _state.data = skeletonDataAsset; }
 
+        string _animationName;
+
+        // As spine-unity: the setter plays only a name other than the one it last set.
         public string AnimationName
         {
             get { return _state.current?.animation?.name; }
-            set { state.SetAnimation(0, value, loop); }
+            set { if (_animationName == value) return; _animationName = value; state.SetAnimation(0, value, loop); }
         }
 
         void Update()
