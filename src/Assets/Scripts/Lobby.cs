@@ -219,9 +219,9 @@ public class Lobby : MonoBehaviour {
             readyBtnContainer.SetActive(true);
 
             int tempBestscore = FileManager.LoadInt("bestScore");
-            bestScoreText.text = bestScoreText.text + string.Format("{0:n0}", (tempBestscore));
+            bestScoreText.text = string.Format("{0:n0}", (tempBestscore));
             int tempBestHit = FileManager.LoadInt("bestHit");
-            bestHitText.text = bestHitText.text + string.Format("{0:n0}", (tempBestHit));
+            bestHitText.text = string.Format("{0:n0}", (tempBestHit));
             if (iCheckFB != 2)//연계 보상 끝난상태면
             {
                 facebookConnectBtn.SetActive(true);
