@@ -18,6 +18,12 @@ namespace UnityEngine
                 callback(true);
         }
 
+        // Stand-in only: forgets the reported scores, so a test can start over.
+        public static void Reset()
+        {
+            best.Clear();
+        }
+
         public static void ShowLeaderboardUI()
         {
             if (best.Count == 0)

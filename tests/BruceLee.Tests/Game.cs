@@ -9,6 +9,8 @@ public static class Game
     {
         AdMobManager.m_instance = null;
         FB.LogOut();
+        FB.AccountId = null;
+        UnityEngine.Social.Reset();
         Program.Start(args);
     }
 
