@@ -106,7 +106,7 @@ public class FeverGame : MonoBehaviour {
 
 	public void CalcScore(float elapsedTime, string npcSide) {
 
-		NPCData npc = DBManager.Instance().GetNpcData(gameCtrl.GetRound(), gameCtrl.GetStage());
+		NPCData npc = DBManager.Instance().GetNpcData(gameCtrl.GetRound(), System.Math.Max(1, gameCtrl.GetStage()));
 
 		// 콤보 체크해서 타입에 따른 효과 출력
 		comboCount++;
