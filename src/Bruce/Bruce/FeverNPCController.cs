@@ -205,12 +205,14 @@ public class FeverNPCController : MonoBehaviour {
 		if (leftReady && rightReady) {
 
 			int side = Random.Range (1, 101);
+			bool pair = Random.Range (1, 101) <= pairRate;
 
-			bruceLeeFever.SetChancePairAttack (false);
+			bruceLeeFever.SetChancePairAttack (pair);
 
-			if (side < 51) {
+			if (side < 51 || pair) {
 				leftFeverNpc.ActionStart ();
-			} else {
+			}
+			if (side > 50 || pair) {
 				rightFeverNpc.ActionStart ();
 			}
 		}
