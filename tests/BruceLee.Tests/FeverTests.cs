@@ -136,6 +136,7 @@ public class FeverTests
         Game.Run("click Ready.EquipFeverPotion", "click Ready.StartGame");
         string shown = "";
         for (int i = 0; i < 200 && !(Up(shown, "Left") && Up(shown, "Right")); i++) shown = HitFever(0.05f, Game.Run("show"));
+        Assert.Contains("FeverGame/Root/fxLight [pink_fair]", shown);
         int combo = Combo(shown, "FeverGame");
         string both = Game.Run("click BruceLeeFever.LeftAttack", "click BruceLeeFever.RightAttack", "wait 0.3", "show");
         Assert.Contains("FeverEnv/BruceLeeFever [fever_fair_attack]", both);

@@ -55,6 +55,7 @@ public class BruceLeeFever : MonoBehaviour {
         chancePairAttack = chance;
         if(chance) {
             Timers.TimersManager.ClearTimer(EndChanceTime);
+            feverGame.PlayPairEffect();
         }
         leftChancePress = false;
         rightChancePress = false;
