@@ -791,6 +791,7 @@ public class InGame : MonoBehaviour {
     public void ResetGame()
     {
         trainerHitCount = 0;
+        trainerTotalScore = 0;
     }
 
     public void NextStage(int round, int trainer)
