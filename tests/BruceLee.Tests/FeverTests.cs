@@ -127,6 +127,12 @@ public class FeverTests
         Assert.DoesNotContain("ultra_hit", next);
         int gained = int.Parse(Last(next, @"FeverGame/Root/TotalScore: (\d+)")) - int.Parse(score);
         Assert.Contains(gained, new[] { 105, 215, 330 });
+
+        // the rate rises no higher than 9x
+        string capped = Game.Run(Enumerable.Repeat(new[] { "click FeverGame.CalcScore 0 left", "show" }, 24).SelectMany(c => c).ToArray());
+        Assert.Contains("ultraX [8.5]", capped);
+        Assert.DoesNotContain("ultraX [9.5]", capped);
+        Assert.Equal("9", Last(capped, @"ultraX \[([0-9.]+)\]"));
     }
 
     [Fact]
