@@ -107,7 +107,7 @@ public class FeverTests
         StartOnReady(true);
         Game.Run("click Ready.EquipFeverPotion", "click Ready.StartGame", "wait 1");
         int combo = 0;
-        for (float t = 0; t < 7 && combo < 6; t += 0.05f)
+        for (float t = 0; t < 7 && combo < 10; t += 0.05f)
         {
             string shown = HitFever(0.05f, Game.Run("show"));
             int now = Combo(shown, "FeverGame");
@@ -116,10 +116,10 @@ public class FeverTests
             if (now >= 6) Assert.Contains("ultraX [" + (2 + 0.5 * (now - 6)).ToString(CultureInfo.InvariantCulture) + "]", shown);
             combo = now;
         }
-        Assert.InRange(combo, 6, 9);
+        Assert.InRange(combo, 10, 13);
 
         string miss = Step("click BruceLeeFever.LeftAttack");
-        Assert.Equal(0, Combo(miss, "FeverGame"));
+        Assert.Equal(0, Combo(miss, "FeverGame")); // no tens digit left
         Assert.DoesNotContain("ultraX [", miss);
         string score = Last(miss, @"FeverGame/Root/TotalScore: (\d+)");
 
