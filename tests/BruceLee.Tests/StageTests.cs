@@ -161,6 +161,13 @@ public class StageTests
         Game.Run("click Shop.Hide", "click InGame.CloseShop", "click InGame.Revive");
         Assert.DoesNotContain("Result/", Game.Run("click InGame.BuyCancel", "wait 2.5", "show"));
         Assert.Contains("Result/Root/Score: 0", Game.Run("wait 1", "show"));
+
+        // a retry starts the trainer's coin count anew: two Perfect hits before it pay nothing
+        Play(1000, 0, 0);
+        Hit(); Hit(); Miss();
+        Game.Run("click InGame.Retry");
+        for (int i = 0; i < 5; i++) Hit(0.5);
+        Assert.Contains("pkCoin=0", Game.Run("wait 1.5", "prefs"));
     }
 
     [Fact]

@@ -944,6 +944,7 @@ public class InGame : MonoBehaviour {
         totalScoreText.text = totalScore.ToString();
         uiHitCount.SetCount(hitCount);
         retryCount++;
+        ResetRewardStage();
 
         UnityAnalyticsManager.m_instance.CustomEvent("Use_Coin");
 
