@@ -9,9 +9,9 @@ using Xunit;
 public class FeverTests
 {
     // A save past the help screens with 5000 coins, on the Ready screen; the potion needs round 1 played once.
-    static void StartOnReady(bool roundOnePlayed)
+    static void StartOnReady(bool roundOnePlayed, string seed = "9")
     {
-        var prefs = new Dictionary<string, string> { ["pkCoin"] = "5000", ["pkDia"] = "15", ["seed"] = "9", ["checkFB"] = "1",
+        var prefs = new Dictionary<string, string> { ["pkCoin"] = "5000", ["pkDia"] = "15", ["seed"] = seed, ["checkFB"] = "1",
             ["playSound"] = "on", ["playMusic"] = "on", ["playVibrate"] = "on",
             ["helpData"] = JsonSerializer.Serialize(Enumerable.Range(1, 7).ToDictionary(i => "help_" + i, i => 0)) };
         if (roundOnePlayed) prefs["roundOnePlayed"] = "played";
@@ -138,7 +138,7 @@ public class FeverTests
     [Fact]
     public void PairChanceBreaksBothBoardsWhenBothSidesArePressedElseItTimesOut()
     {
-        StartOnReady(true);
+        StartOnReady(true, "1");
         Game.Run("click Ready.EquipFeverPotion", "click Ready.StartGame");
         string shown = "";
         for (int i = 0; i < 200 && !(Up(shown, "Left") && Up(shown, "Right")); i++) shown = HitFever(0.05f, Game.Run("show"));
@@ -149,6 +149,13 @@ public class FeverTests
         Assert.Contains("LeftBoards/1 [crash_a_fever]", both);
         Assert.Contains("RightBoards/1 [crash_a_fever]", both);
         Assert.Equal(combo + 2, combo = Combo(both, "FeverGame"));
+
+        // a trainer back after the pair attack lowers its board, left alone, after waitTime like any other
+        var crashed = Regex.Matches(both, @"group\d/\d(?= \[die\])").Select(m => m.Value).ToArray();
+        shown = "";
+        for (int i = 0; i < 160 && !crashed.Any(g => shown.Contains(g + " [action]")); i++) shown = HitFever(0.05f, Game.Run("show"));
+        Assert.Contains(crashed, g => shown.Contains(g + " [action]"));
+        Assert.DoesNotMatch(@"Boards/\d \[action_yes", Game.Run("wait 0.5", "show"));
 
         shown = "";
         for (int i = 0; i < 160 && !(Up(shown, "Left") && Up(shown, "Right")); i++) shown = HitFever(0.05f, Game.Run("show"));

@@ -172,6 +172,7 @@ public class FeverNPC : MonoBehaviour {
 	
 	public void Attacked()
     {
+        pairAttackStarted = false;
         Board board = boardGo.GetComponent<Board>();
         string aniName = board.GetAnimationName();
         if ("action_yes" == aniName)
