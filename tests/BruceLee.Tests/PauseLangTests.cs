@@ -125,12 +125,16 @@ public class PauseLangTests
         Assert.Matches("ToolTip/text: [가-힣]", kor);
         Assert.Equal("logo_kor", Logo());
 
-        // no Japanese entries: the scene's English text and image stay
+        // Japanese: the English placeholder texts, and no Japanese image, so the English one stays
         Game.Start("--lang", "Japanese");
         string jap = Game.Run("wait 2", "show");
         Assert.Contains("Lobby/Root/Title: BRUCE LEE", jap);
         Assert.Matches("ToolTip/text: [A-Z]", jap);
         Assert.Equal("logo_eng", Logo());
+
+        // French texts hold the English entries: a text with several messages shows the one asked for
+        Game.Start("--lang", "French");
+        Assert.Contains("Ready/Root/ItemTitle: FEVER POTION", Game.Run("wait 2", ToGame, "wait 1", "click Ready.ClickFeverPotionLock", "show"));
     }
 
     [Fact]
