@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
@@ -53,6 +54,14 @@ public class FeverTests
             all += shown = Step(clicks.ToArray());
         }
         return all;
+    }
+
+    // Hits each raised fever board, a step at a time, until the shown state is seen.
+    static string HitFeverUntil(Func<string, bool> seen, int steps)
+    {
+        string shown = "";
+        for (int i = 0; i < steps && !seen(shown); i++) shown = HitFever(0.05f, Game.Run("show"));
+        return shown;
     }
 
     [Fact]
@@ -140,8 +149,7 @@ public class FeverTests
     {
         StartOnReady(true, "1");
         Game.Run("click Ready.EquipFeverPotion", "click Ready.StartGame");
-        string shown = "";
-        for (int i = 0; i < 200 && !(Up(shown, "Left") && Up(shown, "Right")); i++) shown = HitFever(0.05f, Game.Run("show"));
+        string shown = HitFeverUntil(s => Up(s, "Left") && Up(s, "Right"), 200);
         Assert.Contains("FeverGame/Root/fxLight [pink_fair]", shown);
         int combo = Combo(shown, "FeverGame");
         string both = Game.Run("click BruceLeeFever.LeftAttack", "click BruceLeeFever.RightAttack", "wait 0.3", "show");
@@ -152,13 +160,11 @@ public class FeverTests
 
         // a trainer back after the pair attack lowers its board, left alone, after waitTime like any other
         var crashed = Regex.Matches(both, @"group\d/\d(?= \[die\])").Select(m => m.Value).ToArray();
-        shown = "";
-        for (int i = 0; i < 160 && !crashed.Any(g => shown.Contains(g + " [action]")); i++) shown = HitFever(0.05f, Game.Run("show"));
+        shown = HitFeverUntil(s => crashed.Any(g => s.Contains(g + " [action]")), 160);
         Assert.Contains(crashed, g => shown.Contains(g + " [action]"));
         Assert.DoesNotMatch(@"Boards/\d \[action_yes", Game.Run("wait 0.5", "show"));
 
-        shown = "";
-        for (int i = 0; i < 160 && !(Up(shown, "Left") && Up(shown, "Right")); i++) shown = HitFever(0.05f, Game.Run("show"));
+        shown = HitFeverUntil(s => Up(s, "Left") && Up(s, "Right"), 160);
         combo = Combo(shown, "FeverGame");
         string one = Game.Run("click BruceLeeFever.LeftAttack", "wait 0.8", "show");
         Assert.DoesNotContain("BruceLeeFever [fever", one.Replace("[fever_idle]", ""));
