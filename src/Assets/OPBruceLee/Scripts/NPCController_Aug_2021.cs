@@ -49,7 +49,7 @@ public class NPCController : MonoBehaviour {
         if (round > 4) round = 4;
 		if (round > 1 && round <= 2) {
 			rounds.Hide (round - 1);
-		} else if (round > 2 && round <= 3) {
+		} else if (round > 2 && round <= 4) {
 			rounds.Hide (round - 1);
 		}
 		trainerGo = rounds.Show(round, trainer);
