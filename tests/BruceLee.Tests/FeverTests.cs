@@ -34,11 +34,11 @@ public class FeverTests
         return int.Parse(Last(shown, ui + "/Root/Combo/digit1: (\\d)")) + (tens == "" ? 0 : 10 * int.Parse(tens));
     }
 
-    // Punches each breakable board of the normal game until the output holds the text.
-    static string PunchUntil(string text)
+    // Punches each breakable board of the normal game, after the delay, until the output holds the text.
+    static string PunchUntil(string text, float delay = 0)
     {
         string all = "", shown = "";
-        for (int i = 0; i < 2000 && !all.Contains(text); i++) all += shown = Step(Up(shown, "NPC") ? new[] { "click BruceLee.Attack" } : new string[0]);
+        for (int i = 0; i < 2000 && !all.Contains(text); i++) all += shown = Step(Up(shown, "NPC") ? new[] { "wait " + delay, "click BruceLee.Attack" } : new string[0]);
         return all;
     }
 
@@ -76,19 +76,24 @@ public class FeverTests
         string fever = Game.Run("wait 0.5", "show");
         Assert.Contains("FeverGame/Root/TotalScore: " + Last(game, @"InGame/Root/TotalScore: (\d+)"), fever);
         Assert.Equal(Combo(game, "InGame"), Combo(fever, "FeverGame"));
-        Assert.Contains("FeverEnv/FeverNPCController/1/group0/2 [enter]", fever);
+        Assert.Contains("FeverEnv/FeverNPCController/1/group0/4 [enter]", fever);
 
         string played = HitFever(9, fever);
         Assert.Contains("Glares/EndFeverGlare [glare]", played);
         string back = Game.Run("wait 0.5", "show");
         Assert.Contains("InGame/Root/TotalScore: " + Last(played, @"FeverGame/Root/TotalScore: (\d+)"), back);
         Assert.Equal(Combo(played, "FeverGame"), Combo(back, "InGame"));
-        Assert.Contains("Rounds/1/2 [ready]", back);
+        Assert.Contains("Rounds/1/4 [ready]", back);
 
-        // a fever started by the trainer's last hit goes on to the next trainer after it
-        Assert.Contains("Rounds/1/3 [die]", PunchUntil("sound: fever"));
+        // a fever started by the trainer's last hit goes on to the next trainer after it:
+        // a Good hit (1 point, not 3) and the gauge fills with trainer 4's last hit
+        StartOnReady(false);
+        Game.Run("click Ready.StartGame", "wait 3");
+        PunchUntil("HitCount/digit1: 1");
+        PunchUntil("Judge/Good", 0.5f);
+        Assert.Contains("Rounds/1/4 [die]", PunchUntil("sound: fever"));
         string second = HitFever(10.5f);
-        Assert.True(second.IndexOf("analytics: Round_1_4") > second.IndexOf("Glares/EndFeverGlare [glare]"));
+        Assert.True(second.IndexOf("analytics: Round_1_5") > second.IndexOf("Glares/EndFeverGlare [glare]"));
     }
 
     [Fact]

@@ -15,7 +15,7 @@ public class InGame : MonoBehaviour {
     int goodfeverPoint = 1;
     // test fever point increase UI
     [SerializeField]
-    int test_fever_point = 5;
+    int test_fever_point = 0;
 
     const int MAX_RETRY_COUNT = 3;
     const int MAX_REVIVE_COUNT = 2;
