@@ -17,6 +17,8 @@ public class UIJudge : MonoBehaviour
 
     public void PlayEffect(int judge) {
 
+        CancelInvoke("End");
+
         for (int i = 0; i < judges.Length; ++i) {
             judges[i].SetActive(false);
         }
