@@ -1,6 +1,9 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
+using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 // Jobs 6-9: stage play, boards, failure and revive, bonus time. Boards are found by stepping and reading `show`.
@@ -51,6 +54,8 @@ public class StageTests
 
     static string Hit(double delay = 0) { return Punch(Board("[action_yes"), delay); }
 
+    static float FeverGauge() { return EngineLoop.Objects().First(o => o.name == "FeverGauge").GetComponent<Slider>().value; }
+
     // A punch with no board up: a miss.
     static string Miss() { Until(s => s.Contains("Rounds/1/1 [ready]")); return Game.Run("click BruceLee.Attack", "wait 0.6", "show"); }
 
@@ -97,6 +102,18 @@ public class StageTests
         Assert.Contains("HitScore: 100", late);
         Assert.Contains("ComboBonus: +0%", late);
         Assert.Contains("Combo/digit1: 0", late);
+        Assert.Equal(6, FeverGauge()); // 3 + 2 + 1, nothing for a late hit
+    }
+
+    [Fact]
+    public void RoundFourTakesThePlaceOfRoundThree()
+    {
+        Play(0, 0, 0);
+        string o = "";
+        for (int i = 0; i < 20000 && !o.Contains("Rounds/4/1 ["); i++)
+            o = Game.Run(Regex.IsMatch(o, @"NPCBoards/\d \[action_yes") ? "click BruceLee.Attack" : "wait 0", "wait 0.05", "show");
+        Assert.Contains("Rounds/4/1 [", o);
+        Assert.DoesNotContain("Rounds/3/", o);
     }
 
     [Fact]
@@ -145,8 +162,10 @@ public class StageTests
     public void FailureLeadsToRetryOrRevive()
     {
         Play(2000, 15, 0);
-        string miss = Miss();
-        Assert.Contains("Judge/Miss: MISS", miss);
+        Hit();
+        // a miss half a second after the Perfect stays up for its own time
+        Assert.Contains("Judge/Miss: MISS", Game.Run("wait 0.45", "click BruceLee.Attack", "wait 0.4", "show"));
+        string miss = Game.Run("wait 1", "show");
         Assert.Contains("Rounds/1/1 [victory]", miss);
         Assert.Contains("PunchFailPopup2/RetryBtn: Retry (1,000 coins)", miss);
         string retry = Game.Run("click InGame.Retry", "show", "prefs");
@@ -207,6 +226,7 @@ public class StageTests
         Miss();
         Assert.Contains("sound: bonus_time", Game.Run("wait 4"));
         for (int i = 0; i < 5; i++) Assert.Contains("Judge/Perfect", Punch(Board("[action_yes]"), 0));
+        Assert.Equal(0, FeverGauge());
         Assert.Contains("Result/Root/Hit: 5", Game.Run("wait 1.5", "show"));
     }
 
