@@ -687,8 +687,6 @@ public class InGame : MonoBehaviour {
             AudioManager.Main.PlayNewSound("Button_2");
         }
 
-        pauseButton.SetActive(true);
-
         string strCurDia = FileManager.LoadString("pkDia");
         int curDia = int.Parse(strCurDia);
 
@@ -696,6 +694,7 @@ public class InGame : MonoBehaviour {
         {
             curDia -= REVIVE_DIA_COUNT;
             FileManager.Save("pkDia", curDia);
+            pauseButton.SetActive(true);
 
             bruceLee.Revive();
             npcCtrl.Revive();
