@@ -111,11 +111,11 @@ public class Ready : MonoBehaviour
 
     public void UpdateEquipItems()
     {
+        UpdateGoodsColor();
+
         UpdateEquipSuperPunch();
         UpdateEquipFeverPotion();
         UpdateEquipBonusTime();
-
-        UpdateGoodsColor();
     }
 
     public void Show( bool show )
@@ -250,7 +250,7 @@ public class Ready : MonoBehaviour
         {
             checkPotion1.SetActive(true);
             checkPotion2.SetActive(true);
-            coin -= 1100;
+            coin -= feverPotionCoin;
 
             if (checkBonusTime)
             {
@@ -317,7 +317,7 @@ public class Ready : MonoBehaviour
         {
             checkBonusTime1.SetActive(true);
             checkBonusTime2.SetActive(true);
-            coin -= 900;
+            coin -= bonusTimeCoin;
 
             if (checkPotion)
             {
