@@ -310,7 +310,7 @@ public class FeverGame : MonoBehaviour {
 
 		ToInGame ();
 
-		feverTimeFinished = false;
+		feverTimeFinished = true;
 	}
 
 	void ToInGame() {
