@@ -69,9 +69,10 @@ public class UIHitCount : MonoBehaviour
 
 			ta1[0].DORestart(false);
 
-            if (value2 == 0 && value1 == 0) {
+            if (value1 == 0) {
 				ta2[0].DORestart(false);
-                ta3[0].DORestart(false);   
+                if (value2 == 0)
+                    ta3[0].DORestart(false);   
             }
         }
     }
