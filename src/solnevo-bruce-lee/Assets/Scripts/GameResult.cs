@@ -165,6 +165,10 @@ public class GameResult : MonoBehaviour
                             break;
                     }
                 }
+                else
+                {
+                    gameRankingPopup.Show(false, true, null);
+                }
             }
         );
     }
@@ -217,7 +221,7 @@ public class GameResult : MonoBehaviour
         }
         else
         {
-            StartCoroutine(gameCtrl.ShowNetworkErrorPopup(true, null, OnClickFBConnectButton));
+            StartCoroutine(gameCtrl.ShowNetworkErrorPopup(true, null, OnClickInviteFriendButton));
         }
     }
 }
