@@ -71,6 +71,7 @@ public class AdMobManager : MonoBehaviour
 
 		if (!interstitialAd.IsLoaded())
 		{
+			interstitialAd.Destroy();
 			RequestInterstitialAd();
 			interstitialAd.OnAdLoaded += HandleOnInterstitialAdLoaded;
 		}
