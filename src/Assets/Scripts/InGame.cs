@@ -630,7 +630,7 @@ public class InGame : MonoBehaviour {
         //재도전
         if (curcoin >= RETRY_COIN_COUNT)
         {
-            curcoin = curcoin - 1000;
+            curcoin = curcoin - RETRY_COIN_COUNT;
 
             SetRetryGame(curcoin);
         }
@@ -879,7 +879,7 @@ public class InGame : MonoBehaviour {
         revive.ReStartWait(); // 딜레이 실행 ( 재도전 / 그만두기 )
         string strCurCoin = FileManager.LoadString("pkCoin");
         int curcoin = int.Parse(strCurCoin);
-        curcoin = curcoin - 1000;
+        curcoin = curcoin - RETRY_COIN_COUNT;
         SetRetryGame(curcoin);
     }
 

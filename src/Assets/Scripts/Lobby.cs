@@ -153,7 +153,7 @@ public class Lobby : MonoBehaviour {
         {
             FBManager.Instance.ConnectFB(delegate ()
             {
-                FileManager.Save("checkFB", 2);
+                FileManager.Save("checkFB", (int)FB_RESULT.SUCCESS);
                 gameCtrl.ShowFBConnectRewardPopup(true, delegate ()
                 {
                     CheckFBState();
@@ -173,7 +173,7 @@ public class Lobby : MonoBehaviour {
 
     public void OnClickConnectFBLaterButton()
     {
-        FileManager.Save("checkFB", 1);
+        FileManager.Save("checkFB", (int)FB_RESULT.LATER);
 
         CheckFBState();
     }
@@ -207,7 +207,7 @@ public class Lobby : MonoBehaviour {
     {
         int iCheckFB = FileManager.LoadInt("checkFB");
         
-        if (iCheckFB == 0)
+        if (iCheckFB == (int)FB_RESULT.NONE)
         {
             //연동 하기 보여줌
             fbconnectBtnContainer.SetActive(true);
@@ -222,7 +222,7 @@ public class Lobby : MonoBehaviour {
             bestScoreText.text = string.Format("{0:n0}", (tempBestscore));
             int tempBestHit = FileManager.LoadInt("bestHit");
             bestHitText.text = string.Format("{0:n0}", (tempBestHit));
-            if (iCheckFB != 2)//연계 보상 끝난상태면
+            if (iCheckFB != (int)FB_RESULT.SUCCESS)//연계 보상 끝난상태면
             {
                 facebookConnectBtn.SetActive(true);
             }

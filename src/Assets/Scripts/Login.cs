@@ -53,7 +53,7 @@ public class Login : MonoBehaviour {
         {
             FBManager.Instance.ConnectFB(delegate ()
             {
-                FileManager.Save("checkFB", 2);//login(fb +1) and reward complete
+                FileManager.Save("checkFB", (int)FB_RESULT.SUCCESS);//login(fb +1) and reward complete
             gameCtrl.ShowFBConnectRewardPopup(true, delegate ()
                 {
                     EnterLobby();
@@ -73,7 +73,7 @@ public class Login : MonoBehaviour {
 
     public void OnClickConnectLaterButton()
     {
-        FileManager.Save("checkFB", 1); //  그냥 로그인
+        FileManager.Save("checkFB", (int)FB_RESULT.LATER); //  그냥 로그인
         
         EnterLobby();
     }

@@ -184,9 +184,9 @@ public class GameResult : MonoBehaviour
         {
             FBManager.Instance.ConnectFB(() =>
             {
-                if (FileManager.LoadInt("checkFB") != 2)
+                if (FileManager.LoadInt("checkFB") != (int)FB_RESULT.SUCCESS)
                 {
-                    FileManager.Save("checkFB", 2);
+                    FileManager.Save("checkFB", (int)FB_RESULT.SUCCESS);
                     gameCtrl.ShowFBConnectRewardPopup(true, () =>
                     {
                         FBManager.Instance.GetFriendListThisApp(OnGetFriendListSuccess, OnGetFriendListFail);
