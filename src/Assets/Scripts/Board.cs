@@ -10,7 +10,7 @@ public class Board : MonoBehaviour {
         if(aniName.Length < 1) {
             return;
         }        
-        Spine.TrackEntry te = ska.state.SetAnimation(0, aniName, loop);      
+        ska.state.SetAnimation(0, aniName, loop);      
     }
     
     void Awake() {      

@@ -237,6 +237,6 @@ public class BruceLee : MonoBehaviour {
         if(aniName.Length < 1) {
             return;
         }        
-        Spine.TrackEntry te = ska.state.SetAnimation(0, aniName, loop);      
+        ska.state.SetAnimation(0, aniName, loop);      
     }    
 }

@@ -50,6 +50,6 @@ public class BruceLeeEnter : MonoBehaviour {
         if(aniName.Length < 1) {
             return;
         }        
-        Spine.TrackEntry te = ska.state.SetAnimation(0, aniName, loop);      
+        ska.state.SetAnimation(0, aniName, loop);      
     }    
 }

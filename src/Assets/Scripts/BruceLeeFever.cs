@@ -191,6 +191,6 @@ public class BruceLeeFever : MonoBehaviour {
         if(aniName.Length < 1) {
             return;
         }        
-        Spine.TrackEntry te = ska.state.SetAnimation(0, aniName, loop);        
+        ska.state.SetAnimation(0, aniName, loop);        
     }
 }

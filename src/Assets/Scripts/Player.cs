@@ -20,7 +20,7 @@ public class Player : MonoBehaviour {
             return;
         }
 
-        Spine.TrackEntry te = skelAnimation.state.SetAnimation(0, aniName, false);
+        skelAnimation.state.SetAnimation(0, aniName, false);
 
         skelAnimation.AnimationName = aniName;
     }

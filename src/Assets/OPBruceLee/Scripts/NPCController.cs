@@ -93,7 +93,7 @@ public class NPCController : MonoBehaviour {
             return;
         }
         fxCrashSka.gameObject.SetActive(true);
-        TrackEntry te = fxCrashSka.state.SetAnimation(0, aniName, loop);
+        fxCrashSka.state.SetAnimation(0, aniName, loop);
     }
 
     public void PlayCoinSack(string aniName, bool loop = false) {
@@ -101,7 +101,7 @@ public class NPCController : MonoBehaviour {
             return;
         }
         coinSackSka.gameObject.SetActive(true);
-        TrackEntry te = coinSackSka.state.SetAnimation(0, aniName, loop);
+        coinSackSka.state.SetAnimation(0, aniName, loop);
     }
 
     public void PlaySuperPunch(string aniName, bool loop = false) {
@@ -109,7 +109,7 @@ public class NPCController : MonoBehaviour {
             return;
         }
         superPunchSka.gameObject.SetActive(true);
-        TrackEntry te = superPunchSka.state.SetAnimation(0, aniName, loop);
+        superPunchSka.state.SetAnimation(0, aniName, loop);
     }
 
 	public void BonusTime() {
