@@ -106,7 +106,6 @@ public class ToolTipPopup : MonoBehaviour
         if (gameCtrl.playSound)
             AudioManager.Main.PlayNewSound("Button_2");
 
-        DG.Tweening.DOTweenAnimation ta0 = GetComponent<DG.Tweening.DOTweenAnimation>();
-        ta0.DORestart(false);
+        GetComponent<DG.Tweening.DOTweenAnimation>().DORestart(false);
     }
 }

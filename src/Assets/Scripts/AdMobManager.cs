@@ -29,13 +29,10 @@ public class AdMobManager : MonoBehaviour
 
 	void RequestInterstitialAd()
 	{
-		string id = string.Empty;
 		OnClosedInterstitialAd = null;
 		OnFailedInterstitialAd = null;
 
-		id = android_Interstitial_Id;
-
-		interstitialAd = new InterstitialAd(id);
+		interstitialAd = new InterstitialAd(android_Interstitial_Id);
 		AdRequest request = new AdRequest.Builder().Build();
 		interstitialAd.LoadAd(request);
 		interstitialAd.OnAdFailedToLoad += HandleOnInterstitialAdFailedToLoad;

@@ -46,14 +46,11 @@ public class Lobby : MonoBehaviour {
 
     void Awake()
     {
-        SkeletonAnimation ska = enterBruceLee.GetComponent<SkeletonAnimation>();
-
-        enterSka = ska;
+        enterSka = enterBruceLee.GetComponent<SkeletonAnimation>();
         enterSka.Initialize(true);
         enterSka.state.Complete += OnComplete;
 
-        ska = readyBruceLee.GetComponent<SkeletonAnimation>();
-        readySka = ska;
+        readySka = readyBruceLee.GetComponent<SkeletonAnimation>();
         readySka.Initialize(true);
 
         if (selfShow)
@@ -218,10 +215,8 @@ public class Lobby : MonoBehaviour {
             fbconnectBtnContainer.SetActive(false);
             readyBtnContainer.SetActive(true);
 
-            int tempBestscore = FileManager.LoadInt("bestScore");
-            bestScoreText.text = string.Format("{0:n0}", (tempBestscore));
-            int tempBestHit = FileManager.LoadInt("bestHit");
-            bestHitText.text = string.Format("{0:n0}", (tempBestHit));
+            bestScoreText.text = string.Format("{0:n0}", FileManager.LoadInt("bestScore"));
+            bestHitText.text = string.Format("{0:n0}", FileManager.LoadInt("bestHit"));
             if (iCheckFB != (int)FB_RESULT.SUCCESS)//연계 보상 끝난상태면
             {
                 facebookConnectBtn.SetActive(true);

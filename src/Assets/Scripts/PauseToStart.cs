@@ -13,7 +13,7 @@ public class PauseToStart : MonoBehaviour {
 
     void OnEnable()
     {
-        pauseCount.text = Mathf.CeilToInt(MAX_PAUSE_COUNT).ToString();
+        pauseCount.text = MAX_PAUSE_COUNT.ToString();
         StartCoroutine(WaitForRealTime(1f));
     }
 

@@ -472,8 +472,8 @@ public class Ready : MonoBehaviour
         {
             FileManager.Save("pkDia", "0");
         }
-        pkDia = FileManager.LoadString("pkCoin");
-        int coin = int.Parse(pkDia);
+        string pkCoin = FileManager.LoadString("pkCoin");
+        int coin = int.Parse(pkCoin);
         if (coin < 0)
         {
             FileManager.Save("pkCoin", "0");

@@ -166,8 +166,8 @@ public class FeverGame : MonoBehaviour {
 
 		// 점수는 일반 게임 보다 강하게
 		int score = npc.score;
-		score += (int)((float)score * comboCount * 0.05f);
-		score = (int)((float)score * ultraRate);
+		score += (int)(score * comboCount * 0.05f);
+		score = (int)(score * ultraRate);
 		totalScore += score;
 		totalScoreText.text = totalScore.ToString ();
 
@@ -271,12 +271,10 @@ public class FeverGame : MonoBehaviour {
 
 	private void OnStart(TrackEntry te) {
 
-		string name = te.animation.name;
 	}
 
 	private void OnComplete(TrackEntry te) {
 
-		string name = te.animation.name;
 	}
 
 	#endregion

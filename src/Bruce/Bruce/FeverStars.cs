@@ -40,8 +40,6 @@ public class FeverStars : MonoBehaviour {
 
 	IEnumerator PlayStar() {
 
-		int childCount = transform.childCount;
-
 		GameObject go = null;
 
 		go = transform.GetChild (0).gameObject;

@@ -159,8 +159,7 @@ public class FeverNPC : MonoBehaviour {
 		boardGo = feverNpcBoards.GetBoard(gameObject.name);
         boardGo.SetActive(true);
         
-        string boardAni = "none";
-        boardAni = "action_yes";
+        string boardAni = "action_yes";
         int rand = UnityEngine.Random.Range(1, 101);
         
         Board board = boardGo.GetComponent<Board>();

@@ -119,9 +119,6 @@ public class GameController : MonoBehaviour
         }
         Random.seed = seed;
 
-        // 슈퍼펀치 몇 회
-        int superPunch = FileManager.LoadInt("superPunch");
-
         // 도움말 플레이 여부
         helpData = FileManager.LoadClass<Dictionary<string,int>>("helpData");
         if (helpData == null)

@@ -147,8 +147,7 @@ public class GameResult : MonoBehaviour
             {
                 if (string.IsNullOrEmpty(www.error))
                 {
-                    jsonMessage = www.text;
-                    Dictionary<string, object> response2 = Json.Deserialize(jsonMessage) as Dictionary<string, object>;
+                    Dictionary<string, object> response2 = Json.Deserialize(www.text) as Dictionary<string, object>;
                     string result = response2["result"] as string;
 
                     switch (result)
