@@ -6,7 +6,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// Jobs 6-9: stage play, boards, failure and revive, bonus time. Boards are found by stepping and reading `show`.
+// Stage play, boards, failure and revive, bonus time. Boards are found by stepping and reading `show`.
 public class StageTests
 {
     static readonly string Prefs = Path.Combine(Path.GetTempPath(), "stage-tests.prefs");
